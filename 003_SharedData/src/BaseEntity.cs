@@ -1,0 +1,7 @@
+namespace Shared.Data;
+
+public abstract class BaseEntity
+{
+    public Guid? Id { get; set; }
+    public bool IsDeleted { get; set; }
+}

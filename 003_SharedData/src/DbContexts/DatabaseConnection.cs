@@ -1,0 +1,5 @@
+using System.Data;
+
+namespace Shared.Data.DbContexts;
+
+public record DatabaseConnection(IDbConnection Connection);

@@ -1,0 +1,6 @@
+namespace Shared.Data.Entities;
+
+public class PackSpecMaterial : BaseEntity
+{
+    public Guid? PackSpecLevelId { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Shared.Data.Entities;
+
+public class ProductType : BaseEntity
+{
+    public static readonly Guid RawEggId = new("7c1d5c1e-0b1f-4c55-9a52-3f0e6b2d0001");
+
+    public string? Code { get; set; }
+}

@@ -1,0 +1,3 @@
+namespace Shared.Data.Exceptions;
+
+public class ProductionBatchNotFoundException(string message) : Exception(message);

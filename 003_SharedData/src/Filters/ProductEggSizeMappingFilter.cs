@@ -1,0 +1,7 @@
+namespace Shared.Data.Filters;
+
+public class ProductEggSizeMappingFilter
+{
+    public Guid? ProductId { get; set; }
+    public Guid? EggSizeId { get; set; }
+}

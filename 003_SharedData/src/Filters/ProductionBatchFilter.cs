@@ -1,0 +1,6 @@
+namespace Shared.Data.Filters;
+
+public class ProductionBatchFilter
+{
+    public DateTime? ProductionDate { get; set; }
+}

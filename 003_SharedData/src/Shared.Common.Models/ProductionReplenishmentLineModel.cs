@@ -1,0 +1,5 @@
+using Shared.Data.Entities;
+
+namespace Shared.Common.Models;
+
+public record ProductionReplenishmentLineModel(StockLevel StockLevel);

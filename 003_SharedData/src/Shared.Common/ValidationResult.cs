@@ -1,0 +1,3 @@
+namespace Shared.Common;
+
+public record ValidationResult(bool IsValid, string? Reason = null);

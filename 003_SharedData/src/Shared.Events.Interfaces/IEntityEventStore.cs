@@ -1,0 +1,6 @@
+namespace Shared.Events.Interfaces;
+
+public interface IEntityEventStore
+{
+    Task Raise(object entityEvent);
+}

@@ -1,0 +1,3 @@
+namespace Shared.Events;
+
+public record EntityUpdatedEvent<T>(T Entity);

@@ -1,0 +1,7 @@
+using Shared.Data.Entities;
+
+namespace Shared.Interfaces;
+
+public interface IProductionRunSupplyStatusService : IBaseEntityService<ProductionRunSupplyStatus>
+{
+}
