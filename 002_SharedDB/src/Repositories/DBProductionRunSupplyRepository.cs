@@ -1,0 +1,30 @@
+using Microsoft.EntityFrameworkCore;
+using Shared.Data.DbContexts;
+using Shared.Data.Entities;
+using Shared.DB.Interfaces;
+
+namespace Shared.DB.Repositories;
+
+public class DBProductionRunSupplyRepository
+    : DBBaseEntityRepository<ProductionRunSupply>,
+        IProductionRunSupplyRepository
+{
+    public DBProductionRunSupplyRepository(AppDbContext dbContext) : base(dbContext)
+    {
+        SearchFields = [];
+    }
+
+    public async Task<List<ProductionRunSupply>> GetByProductionRunIdAsync(Guid productionRunId, string[]? includes = null)
+    {
+        var query = _dbSet.AsQueryable().AsNoTracking();
+        if (includes is not null)
+        {
+            foreach (var include in includes)
+            {
+                query = query.Include(include);
+            }
+        }
+
+        return await query.Where(d => d.ProductionRunId == productionRunId).ToListAsync();
+    }
+}

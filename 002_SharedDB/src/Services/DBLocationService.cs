@@ -1,0 +1,15 @@
+using Shared.Data.DbContexts;
+using Shared.Data.Entities;
+using Shared.DB.Interfaces;
+using Shared.Events.Interfaces;
+using Shared.Interfaces;
+
+namespace Shared.DB.Services
+{
+    public class DBLocationService(
+        AppDbContext dbContext,
+        ILocationRepository locationRepository,
+        IEntityEventStore entityEventStore) : DBBaseEntityService<Location>(dbContext, locationRepository, entityEventStore), ILocationService
+    {
+    }
+}
