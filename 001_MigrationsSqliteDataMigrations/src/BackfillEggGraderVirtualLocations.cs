@@ -6,7 +6,7 @@ using Microsoft.EntityFrameworkCore.Migrations;
 using Shared.Data.DbContexts;
 using SqlKata;
 using SqlKata.Execution;
-using Data.Entities;
+using Shared.Data.Entities;
 
 #nullable disable
 

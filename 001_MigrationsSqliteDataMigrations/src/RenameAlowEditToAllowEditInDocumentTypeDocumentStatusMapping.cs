@@ -1,5 +1,7 @@
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Shared.Data.DbContexts;
 
 #nullable disable
 
@@ -9,7 +11,26 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 namespace Migrations.Sqlite.Data.Migrations
 {
     /// <inheritdoc />
+    [DbContext(typeof(AppDbContext))]
+    [Migration("20250715090000_RenameAlowEditToAllowEditInDocumentTypeDocumentStatusMapping")]
     public partial class RenameAlowEditToAllowEditInDocumentTypeDocumentStatusMapping : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.RenameColumn(
+                name: "AlowEdit",
+                table: "DocumentTypeDocumentStatusMapping",
+                newName: "AllowEdit");
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.RenameColumn(
+                name: "AllowEdit",
+                table: "DocumentTypeDocumentStatusMapping",
+                newName: "AlowEdit");
+        }
     }
 }

@@ -11,5 +11,16 @@ namespace Migrations.Sqlite.Data.Migrations
     [Migration("20250506153752_RenameEggTransportTerminalScreen")]
     public partial class RenameEggTransportTerminalScreen : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.Sql("UPDATE Screens SET Name = 'Egg Transport' WHERE Name = 'Egg Transport Terminal';");
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.Sql("UPDATE Screens SET Name = 'Egg Transport Terminal' WHERE Name = 'Egg Transport';");
+        }
     }
 }

@@ -11,8 +11,15 @@ public static class DatabaseConnectionExtensions
             throw new NotSupportedException(provider);
         }
 
-        var connection = new SqliteConnection(connectionString);
+        var connection = new SqliteConnection(connectionString.GetDatabaseConnectionString());
         connection.Open();
         return new DatabaseConnection(connection);
     }
+
+    /// <summary>
+    /// The SQLite connection string with a shared cache, so that a data migration's own connection
+    /// can write beside the one EF Core migrates on.
+    /// </summary>
+    public static string GetDatabaseConnectionString(this string? connectionString)
+        => new SqliteConnectionStringBuilder(connectionString) { Cache = SqliteCacheMode.Shared }.ToString();
 }

@@ -1,0 +1,27 @@
+using Microsoft.EntityFrameworkCore;
+
+#nullable disable
+
+namespace Migrations.Sqlite.Data.Migrations
+{
+    partial class AddHasQualityControlToProduct
+    {
+        /// <inheritdoc />
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+#pragma warning disable 612, 618
+            modelBuilder.HasAnnotation("ProductVersion", "10.0.15");
+
+            modelBuilder.Entity("EggGraders", b =>
+                {
+                    b.Property<string>("Id")
+                        .HasColumnType("TEXT");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("EggGraders");
+                });
+#pragma warning restore 612, 618
+        }
+    }
+}
