@@ -52,6 +52,9 @@ public sealed class MigrationTests : IDisposable
         Assert.Equal(0L, Sql("SELECT count(*) FROM sqlite_master WHERE name = 'content_richTexts'"));
         Assert.Equal(0L, Sql("SELECT \"notnull\" FROM pragma_table_info('product') WHERE name = 'StockTrackingType'"));
         Assert.Equal(2L, Sql("SELECT StockTrackingType FROM product WHERE Id = 'p'"));
+        Sql("INSERT INTO product (Id, StockTrackingType) VALUES ('n', NULL)");
+        Migrate();
+        Assert.Equal(0L, Sql("SELECT StockTrackingType FROM product WHERE Id = 'n'"));
     }
 
     [Fact]
