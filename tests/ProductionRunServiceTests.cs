@@ -21,7 +21,7 @@ public class ProductionRunServiceTests
 
     /// <summary>
     /// An egg grader (2 tracks, 4 lanes) running one product on lane 1, fed on zone 1 by an accumulator
-    /// and by a stock supply; the product's BOM holds a box and its packaging a label.
+    /// and by a stock supply; the product's BOM holds a box and its packaging two labels.
     /// </summary>
     private sealed class Scenario
     {
@@ -58,7 +58,7 @@ public class ProductionRunServiceTests
                 new StockLevel { ProductId = Box, LocationId = Origin, Quantity = 50 },
                 new BOM { Id = Bom, FreshEggQuantity = 6, Lines = [new() { ProductId = Box, ProductQuantity = 1 }] },
                 new ProductPackaging { Id = Packaging, GTIN = Gtin, Quantity = 1, ProductPackagingLines =
-                    [new() { ProductId = Label, Quantity = 1 }] },
+                    [new() { ProductId = Label, Quantity = 2 }] },
                 new Document { Id = Document, Date = DateTime.Today, SeriesId = Series, QuantityPlanned = 10, OriginLocationId = Origin });
         }
 
@@ -232,12 +232,34 @@ public class ProductionRunServiceTests
 
             var components = document.DocumentLines!.Where(l => l.DocumentLineType == DocumentLineType.ComponentSupply).ToList();
             Assert.Equal(new[] { scenario.Box, scenario.Label }.Order(), components.Select(l => l.ProductId!.Value).Order());
-            Assert.All(components, l => Assert.Equal(2m, Assert.Single(l.DocumentLineAllocations!).Quantity));
+            Assert.Equal([2m, 4m], components.OrderBy(l => l.ProductId == scenario.Label).Select(l => Assert.Single(l.DocumentLineAllocations!).Quantity));
             return 0;
         });
 
         await Assert.ThrowsAsync<ProductionRunProductNotFoundException>(() => db.In(sp => sp.GetRequiredService<IProductionRunService>()
             .IncrementProductionRunProductQuantityByEggGraderIdAsync(scenario.Grader, "000", false)));
+    }
+
+    [Fact]
+    public async Task S8_a_run_without_bom_fed_by_two_accumulators_takes_one_egg_a_unit()
+    {
+        using var db = new TestDatabase();
+        var scenario = new Scenario();
+        await scenario.Seed(db);
+        var run = scenario.NewRun();
+        run.ProductionRunProducts![0].BOMId = null;
+        run.ProductionRunSupplies = [run.ProductionRunSupplies![0], new() { Zones = ["1"], InfeedTypeCode = InfeedTypeCode.Accumulator,
+            PavillionId = scenario.Pavillion, EggProductionSystemId = scenario.System, ProductionRunSupplyStatusId = scenario.Active }];
+        await db.In(sp => sp.GetRequiredService<IProductionRunService>().SaveAsync(run));
+        for (var i = 0; i < 2; i++)
+        {
+            await db.In(sp => sp.GetRequiredService<IProductionRunService>()
+                .IncrementProductionRunProductQuantityByEggGraderIdAsync(scenario.Grader, Gtin, false));
+        }
+
+        var eggs = await db.In(sp => sp.GetRequiredService<AppDbContext>().DocumentLines
+            .SingleAsync(l => l.DocumentId == scenario.Document && l.DocumentLineType == DocumentLineType.EggInput));
+        Assert.Equal(2m, eggs.Quantity);
     }
 
     [Fact]

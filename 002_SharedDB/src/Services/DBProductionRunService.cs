@@ -947,6 +947,11 @@ namespace Shared.DB.Services
 
             var productionRunSupplies = productionRunModel.ProductionRunSupplies??[];
 
+            rawEggDiv += productionRunSupplies.Count(s =>
+                s.ProductionRunSupplyStatus.Code == "active" &&
+                s.InfeedTypeCode == Data.Enums.InfeedTypeCode.Accumulator &&
+                s.Zones.Select(int.Parse).Intersect(zones).Any());
+
             foreach (var productionRunSupply in productionRunSupplies
                 .Where(s => s.ProductionRunSupplyStatus.Code == "active"))
             {
@@ -984,7 +989,6 @@ namespace Shared.DB.Services
                         var lotType = await _lotTypeService.FindByIdAsync(LotType.RawEggId) 
                             ?? throw new Exception("Hatchery Lot Type not found.");
 
-                        ++rawEggDiv;
                         var product = products.First();
                         var lot = LotUtil.CreateHatcheryLot(
                             lotType: lotType,
@@ -1279,7 +1283,7 @@ namespace Shared.DB.Services
                     originHandlingUnit,
                     lot);
 
-                allocation.Quantity += 1;
+                allocation.Quantity += packagingLine.Quantity;
                 componentLine.Quantity = componentLine.DocumentLineAllocations.Sum(dla => dla.Quantity);
             }
         }
@@ -1307,7 +1311,7 @@ namespace Shared.DB.Services
                     dl.DocumentLineType == DocumentLineType.FinishedProduct &&
                     dl.ProductId == productionRunProduct.Product.Id &&
                     dl.ProductPackagingId == productionRunProduct.ProductPackaging.Id &&
-                    dl.BOMId == productionRunProduct.BOM.Id);
+                    dl.BOMId == productionRunProduct.BOM?.Id);
 
             if (finishedProductLine == null)
             {
