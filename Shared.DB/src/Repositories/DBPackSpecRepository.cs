@@ -18,16 +18,16 @@ public class DBPackSpecRepository
 
     public async Task<PackSpec?> FindByCodeAsync(string code, string[]? includes = null)
     {
-        var lots = _dbSet.AsQueryable().AsNoTracking();
-        lots = lots.Where(lot => lot.Code == code);
+        var query = _dbSet.AsQueryable().AsNoTracking();
+        query = query.Where(packSpec => packSpec.Code == code);
         if (includes is not null)
         {
             foreach (var include in includes)
             {
-                lots = lots.Include(include);
+                query = query.Include(include);
             }
         }
 
-        return await lots.FirstOrDefaultAsync();
+        return await query.FirstOrDefaultAsync();
     }
 }
