@@ -28,44 +28,44 @@ namespace Migrations.Sqlite.Data.Migrations
 
             var companies = db.Query("company_list").Get();
 
-            foreach (var item in companies)
+            foreach (var company in companies)
             {
                 //get all active farms
                 var farms = db.Query("farm_list").Where(new 
                 { 
-                    company_id = item.id,
+                    company_id = company.id,
                     is_active = 1
                 }).Get().ToList();
 
-                foreach (var _farm in farms)
+                foreach (var farm in farms)
                 {
                     ///Get all active locations
                     var locations = db.Query("location_list_vw").Where(new
                     {
                         is_virtual = 0,
                         is_active = 1,
-                        farm_id = _farm.id,
-                        company_id = item.id,
+                        farm_id = farm.id,
+                        company_id = company.id,
                         location_type_code = "egg_grader",
                         location_type = "dispatching",
                         location_type_desc = "egg grader"
                     }).Get().ToList();
 
-                    foreach (var _location in locations)
+                    foreach (var location in locations)
                     {
                         //get the virtual location
-                        var virtual_location = db.Query("location_list").Where(new
+                        var virtualLocation = db.Query("location_list").Where(new
                         {
                             is_virtual = 1,
                             is_active = 1,
-                            farm_id = _farm.id,
-                            company_id = item.id,
+                            farm_id = farm.id,
+                            company_id = company.id,
                             location_type_code = "egg_grader_truck"
                         }).Get().FirstOrDefault();
 
-                        if (virtual_location is null)
+                        if (virtualLocation is null)
                         {
-                            Console.WriteLine($"{_farm.farm_name} has no virtual egg grader location");
+                            Console.WriteLine($"{farm.farm_name} has no virtual egg grader location");
                             continue;
                         }
 
@@ -73,9 +73,9 @@ namespace Migrations.Sqlite.Data.Migrations
                         {
                             end_date = (DateTime?)null,
                             start_date = (DateTime?)null,
-                            farm_location_id = _location.id,
-                            company_id = item.id,
-                            farm_id = _farm.id,
+                            farm_location_id = location.id,
+                            company_id = company.id,
+                            farm_id = farm.id,
                         }).Get().ToList();
 
                         foreach (var coop in coops)
@@ -83,13 +83,13 @@ namespace Migrations.Sqlite.Data.Migrations
                             var associations = db.Query("location_farm_assoc_list").Where(new
                             {
                                 location_id = coop.location_id,
-                                company_id = item.id,
-                                farm_id = _farm.id
+                                company_id = company.id,
+                                farm_id = farm.id
                             }).Get().ToList();
 
                             foreach (var association in associations)
                             {
-                                if (association.farm_location_id == virtual_location.id) continue;
+                                if (association.farm_location_id == virtualLocation.id) continue;
                                 if (association.end_date is not null) continue;
                                 if (association.is_active == 0) continue;
 
@@ -107,11 +107,11 @@ namespace Migrations.Sqlite.Data.Migrations
                             {
                                 id = Guid.NewGuid(),
                                 start_date = DateTime.Now,
-                                farm_location_id = virtual_location.id,
+                                farm_location_id = virtualLocation.id,
                                 location_id = coop.location_id,
                                 is_active = 1,
-                                company_id = item.id,
-                                farm_id = _farm.id
+                                company_id = company.id,
+                                farm_id = farm.id
                             });
                         }
                     }
