@@ -711,7 +711,7 @@ namespace Shared.DB.Services
                     var (bomQuantity, packagingQuantity) = GetBomAndPackagingQuantities(productionRunProduct);
                     var componentQuantity = bomQuantity * packagingQuantity;
 
-                    var replenishments = await _productionReplenishmentService.CalculateReplenishmentsAsync(new ProductionRunModel(productionRun), productionRunProduct.Id, false);
+                    var replenishments = await _productionReplenishmentService.CalculateReplenishmentsAsync(productionRunModel, productionRunProduct.Id, false);
 
                     var productionLot = await AllocateFinishedProduct(productionRunProduct, productionBatchDocument, currentProductionBatch, baseUnitUom, productionLocation);
                     
