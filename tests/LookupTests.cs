@@ -14,7 +14,7 @@ public class LookupTests
     private static Guid Id() => Guid.NewGuid();
 
     [Fact]
-    public async Task S1_pack_specs_by_code_and_their_parts()
+    public async Task Pack_specs_by_code_and_their_parts()
     {
         using var db = new TestDatabase();
         Guid packSpecId = Id(), levelId = Id(), productId = Id();
@@ -41,7 +41,7 @@ public class LookupTests
     }
 
     [Fact]
-    public async Task S2_product_mappings_filtered_with_and_without_deleted_rows()
+    public async Task Product_mappings_filtered_with_and_without_deleted_rows()
     {
         using var db = new TestDatabase();
         Guid productId = Id(), otherProductId = Id(), sizeM = Id(), sizeL = Id(), huType = Id();
@@ -75,7 +75,7 @@ public class LookupTests
     }
 
     [Fact]
-    public async Task S3_S4_batches_and_unfinished_runs()
+    public async Task Batches_and_unfinished_runs()
     {
         using var db = new TestDatabase();
         Guid open = Id(), finished = Id(), grader = Id(), otherGrader = Id(), runId = Id();
@@ -105,7 +105,7 @@ public class LookupTests
     }
 
     [Fact]
-    public async Task S9_entity_services_save_find_and_hide_deleted_rows()
+    public async Task Entity_services_save_find_and_hide_deleted_rows()
     {
         using var db = new TestDatabase();
         await db.In(async sp =>

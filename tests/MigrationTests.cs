@@ -34,7 +34,7 @@ public sealed class MigrationTests : IDisposable
     }
 
     [Fact]
-    public void M1_new_database_gets_every_migration_in_order()
+    public void New_database_gets_every_migration_in_order()
     {
         Migrate();
         using var db = new AppDbContextFactory().CreateDbContext([]);
@@ -43,7 +43,7 @@ public sealed class MigrationTests : IDisposable
     }
 
     [Fact]
-    public void M2_rollback_undoes_shipping_address_and_non_nullable_stock_tracking_type()
+    public void Rollback_undoes_shipping_address_and_non_nullable_stock_tracking_type()
     {
         Migrate();
         Sql("INSERT INTO product (Id, StockTrackingType) VALUES ('p', 2)");
@@ -58,7 +58,7 @@ public sealed class MigrationTests : IDisposable
     }
 
     [Fact]
-    public void M3_each_document_gets_one_change_for_its_current_status()
+    public void Each_document_gets_one_change_for_its_current_status()
     {
         Migrate("RenameAlowEditToAllowEditInDocumentTypeDocumentStatusMapping");
         Sql("""
@@ -71,7 +71,7 @@ public sealed class MigrationTests : IDisposable
     }
 
     [Fact]
-    public void M4_coops_move_to_the_virtual_egg_grader_location_of_their_farm()
+    public void Coops_move_to_the_virtual_egg_grader_location_of_their_farm()
     {
         Migrate("BackfillDocumentStatusChanges");
         Sql("""
@@ -90,7 +90,7 @@ public sealed class MigrationTests : IDisposable
     }
 
     [Fact]
-    public void M5_schema_and_data_steps_leave_what_their_names_say()
+    public void Schema_and_data_steps_leave_what_their_names_say()
     {
         Migrate("HandlingUnitProductTable");
         Sql("""

@@ -112,7 +112,7 @@ public class ProductionRunServiceTests
             .SingleAsync(r => r.Id == runId));
 
     [Fact]
-    public async Task S5_save_adds_updates_and_deletes_children_and_raises_events()
+    public async Task Save_adds_updates_and_deletes_children_and_raises_events()
     {
         using var db = new TestDatabase();
         var scenario = new Scenario();
@@ -148,7 +148,7 @@ public class ProductionRunServiceTests
     }
 
     [Fact]
-    public async Task S6_batch_actions_set_flags_and_quantities()
+    public async Task Batch_actions_set_flags_and_quantities()
     {
         var (db, _, run) = await Start();
         using var _db = db;
@@ -178,7 +178,7 @@ public class ProductionRunServiceTests
     }
 
     [Fact]
-    public async Task S7_reported_unit_counts_on_run_product_and_its_batch()
+    public async Task Reported_unit_counts_on_run_product_and_its_batch()
     {
         var (db, scenario, run) = await Start();
         using var _db = db;
@@ -196,7 +196,7 @@ public class ProductionRunServiceTests
     }
 
     [Fact]
-    public async Task S8_produced_units_fill_the_batch_document()
+    public async Task Produced_units_fill_the_batch_document()
     {
         var (db, scenario, run) = await Start();
         using var _db = db;
@@ -241,7 +241,7 @@ public class ProductionRunServiceTests
     }
 
     [Fact]
-    public async Task S8_a_run_without_bom_fed_by_two_accumulators_takes_one_egg_a_unit()
+    public async Task A_run_without_bom_fed_by_two_accumulators_takes_one_egg_a_unit()
     {
         using var db = new TestDatabase();
         var scenario = new Scenario();
@@ -263,7 +263,7 @@ public class ProductionRunServiceTests
     }
 
     [Fact]
-    public async Task S8_a_stock_supply_without_stock_is_refused()
+    public async Task A_stock_supply_without_stock_is_refused()
     {
         var (db, scenario, _) = await Start(stockEggs: 0);
         using var _db = db;
